@@ -1,5 +1,6 @@
 // The host's part of loading a scene: builds the objects of "Menu" and "Play" and their prefabs
 // that the scripts find by name or through DinoGame's fields, with blank placeholder art.
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -9,8 +10,17 @@ public static class Scenes
 {
 	static readonly string[] shipNames = { "Sparrow", "Hornet", "Falcon", "Raven", "Dragon" };
 	static readonly Shader spriteShader = new Shader { name = "Sprites-Default" };
+	static List<GameObject> prefabs = new List<GameObject> ();
 
 	public static void Build (Scene scene)
+	{
+		BuildObjects (scene);
+		// Taken out of the scene once they are whole, so that their parts go with them.
+		foreach (GameObject prefab in prefabs) Engine.Prefab (prefab);
+		prefabs.Clear ();
+	}
+
+	static void BuildObjects (Scene scene)
 	{
 		Transform rig = Make ("Camera Rig").transform;
 		GameObject mainCamera = Make ("Main Camera", rig, 0, 0, "MainCamera");
@@ -31,6 +41,7 @@ public static class Scenes
 		game.gameplayTracks = Enumerable.Range (0, 3).Select (i => new AudioClip { name = "Gameplay Track " + i }).ToArray ();
 		game.bossTracks = Enumerable.Range (0, 4).Select (i => new AudioClip { name = "Boss Track " + i }).ToArray ();
 		game.hurtFrame = new Shader { name = "Hurt" };
+		game.scoreText = Make ("Score", rig).AddComponent<Text> ();
 
 		Transform fire = Prefab ("Fire"), smoke = Prefab ("Smoke");
 		Transform enemyBullet = Bullet ("Enemy Bullet", false, 7);
@@ -69,7 +80,6 @@ public static class Scenes
 		game.bossProgress = Make ("Boss Progress", rig, 0, 7).transform;
 		game.progressIndicator = Make ("Progress Indicator", game.bossProgress, 0, -3.5f).transform;
 		game.bossWarning = Make ("Boss Warning", rig).AddComponent<SpriteRenderer> ();
-		game.scoreText = Make ("Score", rig).AddComponent<Text> ();
 		game.gameOverSlide = Make ("Game Over", rig, 0, 5.25f).transform;
 		game.bossHpSlide = Make ("Boss Hp", rig, 0, 15).transform;
 		Make ("Boss Hp Bar", game.bossHpSlide).AddComponent<SpriteRenderer> ();
@@ -115,7 +125,8 @@ public static class Scenes
 		SpriteRenderer renderer = g.AddComponent<SpriteRenderer> ();
 		renderer.sprite = Art (name + "_0");
 		renderer.sharedMaterial.shader = spriteShader;
-		return Engine.Prefab (g).transform;
+		prefabs.Add (g);
+		return g.transform;
 	}
 
 	static Transform Bullet (string name, bool isPlayer, float speed)
@@ -157,6 +168,9 @@ public static class Scenes
 		Transform t = Prefab (name, "Player");
 		Character ship = t.gameObject.AddComponent<Character> ();
 		ship.hp = 3;
+		ship.speed = 15;
+		ship.bullet = bullet;
+		ship.cooldownSet = cooldownSet;
 		t.gameObject.AddComponent<Depth> ();
 		Box (t.gameObject, 1, 1, true);
 		return t;

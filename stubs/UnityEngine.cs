@@ -14,7 +14,7 @@ namespace UnityEngine
 		public string name;
 		internal bool destroyed;
 		internal object Copy () => MemberwiseClone ();
-		public static implicit operator bool (Object o) => o is not null && !o.destroyed;
+		public static implicit operator bool (Object o) => o is not null && !o.destroyed && (o is not Component c || c.gameObject);
 		public static T Instantiate<T> (T original, Vector3 position, Quaternion rotation) where T : Object => Engine.Clone (original, position);
 		// Takes effect at the end of the frame.
 		public static void Destroy (Object obj) => Engine.doomed.Add ((GameObject)obj);
@@ -235,7 +235,7 @@ namespace UnityEngine
 				Call (b, "Start");
 			}
 			Triggers ();
-			foreach (MonoBehaviour b in behaviours.Where (b => b && b.gameObject && b.enabled)) Call (b, "Update");
+			foreach (MonoBehaviour b in behaviours.Where (b => b && b.enabled)) Call (b, "Update");
 			foreach (var r in routines.ToArray ())
 			{
 				if (!routines.Contains (r) || r.frame == frame || Time.time < r.wake) continue;

@@ -20,6 +20,7 @@ static class Host
 			DinoGame.highScore = DinoGame.progress = DinoGame.playerShip = 0;
 			DinoGame.isMusicMuted = DinoGame.isSFXMuted = false;
 		}
+		Time.timeScale = 1;
 		Input.finger = null;
 		Input.held.Clear ();
 		System.Console.SetOut (output = new StringWriter ());
