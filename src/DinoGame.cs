@@ -447,9 +447,9 @@ public class DinoGame : MonoBehaviour
 
 			if (gameOver || paused)
 			{
-				// The step shrinks with distance to (0, 3), so the slide eases in rather than
+				// The step shrinks with distance to (0, 2), so the slide eases in rather than
 				// moving at a fixed speed.
-				gameOverSlide.localPosition = Vector2.MoveTowards (gameOverSlide.localPosition, new Vector2 (0f, 2f), 4 * Vector2.Distance (gameOverSlide.localPosition, new Vector2 (0f, 3f)) * Time.fixedDeltaTime);
+				gameOverSlide.localPosition = Vector2.MoveTowards (gameOverSlide.localPosition, new Vector2 (0f, 2f), 4 * Vector2.Distance (gameOverSlide.localPosition, new Vector2 (0f, 2f)) * Time.fixedDeltaTime);
 			}
 			else
 			{

@@ -86,6 +86,16 @@ public class EnemyAI : MonoBehaviour
 
         hurtTime -= 1 * Time.deltaTime;
 
+        // A hit shows the hurt shader until hurtTime runs out, then the ship's own shader again.
+        if (hurtTime > 0)
+        {
+            rend.material.shader = manager.hurtFrame;
+        }
+        else
+        {
+            rend.material.shader = baseMaterial;
+        }
+
         if (hp > 0)
         {
             movementCooldown -= 1 * Time.deltaTime;
@@ -242,14 +252,32 @@ public class EnemyAI : MonoBehaviour
 
             transform.position = Vector3.MoveTowards(transform.position, targetPos, 5 * Time.deltaTime);
         }
+
+        // The laser keeps its place beside the ship while the ship lives, and goes with it.
+        if (laser)
+        {
+            if (hp > 0)
+            {
+                laser.transform.position = transform.position + laserPos;
+            }
+            else
+            {
+                Destroy(laser);
+            }
+        }
     }
 
     /// <summary>
-    /// Settles the ship onto the grid as terrain and updates score, kills and boss progress. Can
-    /// run more than once per frame, once for each floor point that touches.
+    /// Settles the ship onto the grid as terrain and updates score, kills and boss progress. Runs
+    /// once per landing, however many floor points touch in the same frame.
     /// </summary>
     void Land()
     {
+        if (landed)
+        {
+            return;
+        }
+
         if (land)
         {
             DinoGame.cameraControls.ShakeScreen(0.1f + 0.025f * size);
