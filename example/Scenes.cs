@@ -9,6 +9,8 @@ using UnityEngine.UI;
 public static class Scenes
 {
 	static readonly string[] shipNames = { "Sparrow", "Hornet", "Falcon", "Raven", "Dragon" };
+	static readonly string[] shipDescriptions = { "Sparrow: a light starter ship.", "Hornet: more enemy types come.", "Falcon: tougher formations.",
+		"Raven: the last boss waits.", "Dragon: fires a laser; no boss, no end." };
 	static readonly Shader spriteShader = new Shader { name = "Sprites-Default" };
 	static List<GameObject> prefabs = new List<GameObject> ();
 
@@ -64,7 +66,7 @@ public static class Scenes
 			Make ("Ship Info").AddComponent<Text> ();
 			Transform hangar = Make ("Hangar Ships").transform;
 			game.shipLock = Enumerable.Range (0, 5).Select (i => Make ("Lock", Make (shipNames[i], hangar, 5 * i).transform).AddComponent<SpriteRenderer> ()).ToArray ();
-			game.shipDescription = shipNames.Select (n => n + ": " + n.Length + " letters of steel.").ToArray ();
+			game.shipDescription = shipDescriptions;
 			return;
 		}
 

@@ -16,7 +16,7 @@ public class MenuTests
 		DinoGame game = Host.Start ("Menu", false);
 		Assert.DoesNotContain ("initialized", Host.output.ToString ());
 		Assert.Equal (2, DinoGame.progress);
-		Assert.Equal ("Sparrow: 7 letters of steel.", ShipInfo);
+		Assert.Equal ("Sparrow: a light starter ship.", ShipInfo);
 		Assert.Equal (new[] { false, false, false, true, true }, System.Array.ConvertAll (game.shipLock, l => l.enabled));
 		Host.Run (5);
 		EnemyAI formation = Object.FindObjectsOfType<EnemyAI> ()[0];
