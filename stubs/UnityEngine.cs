@@ -208,10 +208,9 @@ namespace UnityEngine
 		static int frame;
 
 		// Takes an object and its children out of the scene, to be cloned by Instantiate.
-		public static GameObject Prefab (GameObject root)
+		public static void Prefab (GameObject root)
 		{
 			foreach (GameObject g in Hierarchy (root)) live.Remove (g);
-			return root;
 		}
 
 		// Ends every object and coroutine of the scene.
@@ -252,7 +251,7 @@ namespace UnityEngine
 				}
 			}
 			doomed.Clear ();
-			routines.RemoveAll (r => !r.owner.gameObject);
+			routines.RemoveAll (r => !r.owner);
 			Time.time += Time.deltaTime;
 		}
 
