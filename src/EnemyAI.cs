@@ -29,7 +29,7 @@ public class EnemyAI : MonoBehaviour
     public BoxCollider2D[] colliders;
 
     public Transform[] bulletPoint;
-    int bulletAssist;
+    int nextBulletPoint;
     public Transform bullet;
     public int burstBullets = 1;
     float cooldown;
@@ -44,7 +44,7 @@ public class EnemyAI : MonoBehaviour
     public Transform smoke;
     public SpriteRenderer[] thrust;
 
-    Shader baseMaterial;
+    Shader baseShader;
     float hurtTime;
     SpriteRenderer rend;
 
@@ -77,7 +77,7 @@ public class EnemyAI : MonoBehaviour
         movementCooldown = movementCooldownSet * 2;
 
         rend = GetComponent<SpriteRenderer>();
-        baseMaterial = rend.material.shader;
+        baseShader = rend.material.shader;
     }
 
     void Update()
@@ -93,7 +93,7 @@ public class EnemyAI : MonoBehaviour
         }
         else
         {
-            rend.material.shader = baseMaterial;
+            rend.material.shader = baseShader;
         }
 
         if (hp > 0)
@@ -169,13 +169,13 @@ public class EnemyAI : MonoBehaviour
                         {
                             // Shots rotate through the bullet points, wrapping back to the first,
                             // so a burst larger than the point count reuses them.
-                            Instantiate(bullet, bulletPoint[bulletAssist].position, Quaternion.identity);
+                            Instantiate(bullet, bulletPoint[nextBulletPoint].position, Quaternion.identity);
 
-                            bulletAssist++;
+                            nextBulletPoint++;
 
-                            if (bulletAssist == bulletPoint.Length)
+                            if (nextBulletPoint == bulletPoint.Length)
                             {
-                                bulletAssist = 0;
+                                nextBulletPoint = 0;
                             }
                         }
 
