@@ -131,7 +131,7 @@ public class DinoGame : MonoBehaviour
 			// uniform draw from 2 to 5.
 			for (int i = 0; i < Random.Range (2, 6); i++)
 			{
-				GameObject planet = Instantiate (planetRenderer, new Vector3 (Random.Range (-8.5f, 8.5f), Random.Range (-3f, 30f), Random.Range (-1f, 1f)), Quaternion.identity) as GameObject;
+				GameObject planet = Instantiate (planetRenderer, new Vector3 (Random.Range (-8.5f, 8.5f), Random.Range (-3f, 30f), Random.Range (-1f, 1f)), Quaternion.identity);
 				planet.transform.parent = planetsNear;
 				planet.GetComponent<SpriteRenderer> ().sprite = planetsSpritesNear[Random.Range (0, planetsSpritesNear.Length)];
         planet.GetComponent<SpriteRenderer> ().sortingOrder = -5;
@@ -139,7 +139,7 @@ public class DinoGame : MonoBehaviour
 			}
 			for (int i = 0; i < Random.Range (1, 4); i++)
 			{
-				GameObject planet = Instantiate (planetRenderer, new Vector3 (Random.Range (-8.5f, 8.5f), Random.Range (-4f, 24f), Random.Range (-1f, 1f)), Quaternion.identity) as GameObject;
+				GameObject planet = Instantiate (planetRenderer, new Vector3 (Random.Range (-8.5f, 8.5f), Random.Range (-4f, 24f), Random.Range (-1f, 1f)), Quaternion.identity);
 				planet.transform.parent = planetsFar;
 				planet.GetComponent<SpriteRenderer> ().sprite = planetsSpritesFar[Random.Range (0, planetsSpritesFar.Length)];
         planet.GetComponent<SpriteRenderer> ().sortingOrder = -6;
@@ -487,7 +487,7 @@ public class DinoGame : MonoBehaviour
 
 			if (starCooldown < 0f)
 			{
-				GameObject star_ = Instantiate (star, new Vector3 (Random.Range (-7.5f, 7.5f), Random.Range (-11.5f, 11.5f), 0) + cameraRig.position, Quaternion.identity) as GameObject;
+				GameObject star_ = Instantiate (star, new Vector3 (Random.Range (-7.5f, 7.5f), Random.Range (-11.5f, 11.5f), 0) + cameraRig.position, Quaternion.identity);
 				star_.transform.parent = cameraRig;
         star_.transform.position = SnapToGrid (star_.transform.position);
 				starCooldown = Random.Range (0.25f, 1f);
@@ -675,8 +675,7 @@ public class DinoGame : MonoBehaviour
 	public float GetDifficulty ()
 	{
 		// Difficulty moves halfway from cooldownWeight to 1: a weight of 0.6 gives 0.8.
-		float difficulty = Mathf.Lerp (cooldownWeight, 1f, 0.5f);
-		return difficulty;
+		return Mathf.Lerp (cooldownWeight, 1f, 0.5f);
 	}
 
 	public static float Aim2D (Vector2 aimTo, Vector3 aimFrom)
@@ -685,8 +684,7 @@ public class DinoGame : MonoBehaviour
 		// Placing the target at z = -10 and looking from it along forward turns the 2D direction
 		// into a z rotation; adding 90 lines the sprite's facing up with it.
 		Quaternion cannonRotation = Quaternion.LookRotation (aimFrom - targetPos, Vector3.forward);
-		float angle = cannonRotation.eulerAngles.z + 90;
-		return angle;
+		return cannonRotation.eulerAngles.z + 90;
 	}
 
 	public static void PlaySound (AudioClip sound, float volume)

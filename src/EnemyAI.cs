@@ -357,7 +357,7 @@ public class EnemyAI : MonoBehaviour
                     // Integer size halves with truncation, e.g. size 5 gives 4 flames.
                     for (int i = 0; i < 2 + size / 2; i++)
                     {
-                        Instantiate(fire, other.transform.position + (Vector3)Random.insideUnitSphere / 2, Quaternion.identity);
+                        Instantiate(fire, other.transform.position + Random.insideUnitSphere / 2, Quaternion.identity);
                     }
                 }
                 else
