@@ -425,8 +425,8 @@ public class DinoGame : MonoBehaviour
 				foreach (SpriteRenderer border in borders)
 				{
 					// The border frame depends on horizontal distance to the player: (distance -
-					// 0.25) * 3, rounded. Past 4 the border hides, so a distance of about 1.9 or
-					// more clears it.
+					// 0.25) * 3, rounded. Past 4 the border hides, so a distance of more than 1.75
+					// clears it.
 					int border_sprite = Mathf.RoundToInt ((Mathf.Abs (border.transform.position.x - playerPos.x) - 0.25f) * 3);
 					if (border_sprite > 4)
 					{

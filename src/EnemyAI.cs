@@ -354,7 +354,7 @@ public class EnemyAI : MonoBehaviour
             {
                 if (other.GetComponent<Bullet>().isLaser == false)
                 {
-                    // Integer size halves with truncation, e.g. size 5 gives 4 flames.
+                    // The count is 2 plus half of size, rounded up, e.g. size 5 gives 5 flames.
                     for (int i = 0; i < 2 + size / 2; i++)
                     {
                         Instantiate(fire, other.transform.position + Random.insideUnitSphere / 2, Quaternion.identity);
