@@ -3,7 +3,7 @@ using Xunit;
 
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
-// Job 12: the calls DinoGame and Depth offer to other scripts.
+// The calls DinoGame and Depth offer to other scripts.
 public class CallsTests
 {
 	[Fact]

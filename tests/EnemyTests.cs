@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 8 to 10 and the EnemyAI and DinoGame mends: formations, hits, landings, the boss.
+// Enemy formations, their hits and landings, the boss and the game-over panel.
 public class EnemyTests
 {
 	static EnemyAI[] Enemies => Object.FindObjectsOfType<EnemyAI> ();

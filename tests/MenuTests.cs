@@ -3,7 +3,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 1 to 5: the menu.
+// The menu: its views, ships, settings and services.
 public class MenuTests
 {
 	static string ShipInfo => GameObject.Find ("Ship Info").GetComponent<Text> ().text;

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Jobs 6, 7 and 11: a run with the player's ship.
+// A run with the player's ship.
 public class RunTests
 {
 	static GameObject Player => GameObject.FindWithTag ("Player");
